@@ -362,7 +362,7 @@ namespace Soomla.Store.Example
                     choosenLevel = "Level5";
                 
                     PlayerPrefs.SetInt("Spin KickTrick", 1);
-                    PlayerPrefs.SetInt("judo Air", 1);
+                    PlayerPrefs.SetInt("Judo Air", 1);
                     
                     
                     openedTricksObj.SetActive(true);

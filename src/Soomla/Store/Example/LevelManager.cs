@@ -371,7 +371,7 @@ namespace Soomla.Store.Example
                 trickName = "Air Walk";
             }
 
-            else if (trickName == "Trick 3")
+            else if (trickName == "Trick3")
             {
                 trickName = "Melon Grab";
             }

@@ -859,7 +859,7 @@ namespace Soomla.Store.Example {
             }
             else if (PlayerPrefs.GetString ("CoastLevel4") == "opened") {
                 if (trickName == "1stTrickButton") {
-                    trickName = "Melon Grab";
+                    trickName = "Trick3";
                     trickPoints = 250;
                 }
                 else if (trickName == "2ndTrickButton") {
