@@ -15,9 +15,7 @@ public struct Vector3
     public static Vector3 up => new(0f, 1f, 0f);
     public static Vector3 down => new(0f, -1f, 0f);
     public static Vector3 forward => new(0f, 0f, 1f);
-    public static Vector3 back => new(0f, 0f, -1f);
     public static Vector3 right => new(1f, 0f, 0f);
-    public static Vector3 left => new(-1f, 0f, 0f);
 
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
@@ -220,8 +218,6 @@ public static class Mathf
     public static float Abs(float f) => Math.Abs(f);
     public static int Abs(int i) => Math.Abs(i);
     public static float Sqrt(float f) => MathF.Sqrt(f);
-    public static float Sin(float f) => MathF.Sin(f);
-    public static float Cos(float f) => MathF.Cos(f);
     public static float Min(float a, float b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
@@ -244,12 +240,7 @@ public struct Color
 
     public static Color red => new(1f, 0f, 0f);
     public static Color green => new(0f, 1f, 0f);
-    public static Color blue => new(0f, 0f, 1f);
     public static Color white => new(1f, 1f, 1f);
-    public static Color black => new(0f, 0f, 0f);
     public static Color yellow => new(1f, 0.92f, 0.016f);
     public static Color magenta => new(1f, 0f, 1f);
-
-    public override string ToString() =>
-        string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }
