@@ -117,12 +117,11 @@ public class RiderTests
     [Fact]
     public void JumpLiftsTheRiderHigherOnTheTrampolineAndLands()
     {
-        // The jump steps still armed after take-off apply again on landing: 5 s covers the hops.
         RigidSkaterControl rider = StartLevel();
-        Assert.InRange(JumpPeak(rider, 0, 250), 2.8f, 3.1f);
+        Assert.InRange(JumpPeak(rider), 2.8f, 3.1f);
         Assert.Equal(1, rider.transform.position.y, 2);
         Place(rider.transform, 0, 25);
-        Assert.InRange(JumpPeak(rider, 0, 250), 3.7f, 4.1f);
+        Assert.InRange(JumpPeak(rider), 3.7f, 4.1f);
         Assert.Equal(1, rider.transform.position.y, 2);
     }
 

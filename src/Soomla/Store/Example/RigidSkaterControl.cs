@@ -512,6 +512,7 @@ namespace Soomla.Store.Example {
                 
                 } else {
                     grounded = false;
+                    jumpPressed = 0;
                 }
                 
                 
