@@ -272,6 +272,8 @@ public static class Scenes
         Box("Rampa", null, new Vector3(-19, 1, 0), new Vector3(2, 12, 4), "Rampa");
         Box("SkatePark", null, new Vector3(25, 1, 0), new Vector3(30, 12, 20), "SkatePark");
         Box("DeathArea", null, new Vector3(47.5f, 1, 0), new Vector3(5, 12, 20), "DeathArea");
+        // A solid wall behind the start, off the race line.
+        Box("Wall", null, new Vector3(0, 1, -5), new Vector3(20, 4, 1), trigger: false);
     }
 
     // A side box reaching 0.5 to 3 units from the rider's centre.

@@ -90,16 +90,15 @@ public class RiderTests
     [Fact]
     public void ObstacleAheadStopsASlowRiderAndThrowsAFastOne()
     {
+        // The scene's wall stands behind the start, its face at z = -4.5.
         RigidSkaterControl rider = StartLevel();
-        var wall = new GameObject("Wall").AddComponent<BoxCollider>();
-        wall.size = new Vector3(4, 4, 1);
-        wall.transform.position = new Vector3(0, 1, 1.7f);
+        Place(rider.transform, 0, -3.3f, 180);
         StickAhead();
         Game.Run(1);
-        Assert.InRange(rider.transform.position.z, 0.05f, 0.2f);
+        Assert.InRange(rider.transform.position.z, -3.5f, -3.35f);
         Assert.False(Game.Shown("respawnBtn"));
-        wall.transform.position = new Vector3(0, 1, 8);
-        Game.Run(2);
+        Place(rider.transform, 0, 4, 180);
+        Game.Run(2.5f);
         Assert.Equal("Fall", rider.anim.playingClip);
         Assert.True(Game.Shown("respawnBtn"));
     }
