@@ -71,7 +71,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 f) { force += f; }
 
-        internal void Step(float dt)
+        internal void Step(float dt, List<Collider> colliders)
         {
             velocity += force * (dt / mass);
             force = Vector3.zero;
@@ -80,7 +80,7 @@ namespace UnityEngine
             float bottomBefore = own ? own.bounds.min.y : 0;
             transform.position += velocity * dt;
             if (!own || own.isTrigger) return;
-            foreach (Collider solid in Physics.Colliders())
+            foreach (Collider solid in colliders)
             {
                 if (solid.isTrigger || solid.body) continue;
                 Bounds b = own.bounds, s = solid.bounds;
@@ -198,8 +198,8 @@ namespace UnityEngine
         // After each fixed step: integrates the bodies, then sends the trigger messages to each side.
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Engine.Live<Rigidbody>()) rb.Step(dt);
             List<Collider> all = Colliders();
+            foreach (Rigidbody rb in Engine.Live<Rigidbody>()) rb.Step(dt, all);
             Bounds[] bounds = all.Select(c => c.bounds).ToArray();
             Rigidbody[] bodies = all.Select(c => c.body).ToArray();
             var now = new HashSet<Tuple<Collider, Collider>>();
