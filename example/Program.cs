@@ -36,15 +36,13 @@ public static class Program
         switch (w[0])
         {
             case "wait":
-                for (int i = (int)Math.Round(float.Parse(w[1]) / Engine.FrameTime); i > 0; i--) Engine.Frame();
+                Wait(float.Parse(w[1]));
                 break;
             case "tap":
                 Tap(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
                 break;
             case "touch":
-                // A touch is seen in the next frame.
-                Input.SetTouch(int.Parse(w[1]), (TouchPhase)Enum.Parse(typeof(TouchPhase), w[2]), new Vector2(float.Parse(w[3]), float.Parse(w[4])));
-                Engine.Frame();
+                Touch(int.Parse(w[1]), (TouchPhase)Enum.Parse(typeof(TouchPhase), w[2]), new Vector2(float.Parse(w[3]), float.Parse(w[4])));
                 break;
             case "axis":
                 Input.SetAxis(w[1], float.Parse(w[2]));
@@ -60,6 +58,19 @@ public static class Program
                 Console.WriteLine("unknown command: " + line);
                 break;
         }
+    }
+
+    // Frames of 0.02 s for that long.
+    public static void Wait(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / Engine.FrameTime); i > 0; i--) Engine.Frame();
+    }
+
+    // A touch is seen in the next frame, which this runs.
+    public static void Touch(int finger, TouchPhase phase, Vector2 position)
+    {
+        Input.SetTouch(finger, phase, position);
+        Engine.Frame();
     }
 
     // A button's click: the method on the object, as SendMessage, its argument turned into the

@@ -12,9 +12,8 @@ public class BotTests
     static LevelManager StartRace(string level = "Level1")
     {
         Game.Level(level);
-        Game.Find("LevelManager").SendMessage("PressStartGame");
-        Game.Run(4);
-        return Game.Get<LevelManager>("LevelManager");
+        Game.StartRace();
+        return Game.Manager;
     }
 
     static void RunUntil(System.Func<bool> done)
@@ -54,7 +53,7 @@ public class BotTests
     {
         // Level3's jump height of 2 lifts a bot past the 0.1 ground margin in one physics step.
         LevelManager level = StartRace("Level3");
-        for (int n = 1; n <= 4; n++) Bot(n).FightProbability = 0;
+        Game.NoFights();
         BotsController bot = Bot(1);
         Transform rider = bot.transform;
         Game.Run(2);

@@ -1,4 +1,5 @@
 using System.Linq;
+using Soomla.Store.Example;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,16 +26,29 @@ public static class Game
             "CoastLevel1TimeTrialmissionGoal", 60, "CoastLevel1TimeTrial", 600 }.Concat(prefs).ToArray());
     }
 
-    public static void Run(float seconds)
+    public static void Run(float seconds) { Program.Wait(seconds); }
+    public static void Touch(int finger, TouchPhase phase, float x, float y) { Program.Touch(finger, phase, new Vector2(x, y)); }
+
+    // Start pressed and the countdown run out.
+    public static void StartRace()
     {
-        for (int i = (int)System.Math.Round(seconds / Engine.FrameTime); i > 0; i--) Engine.Frame();
+        Find("LevelManager").SendMessage("PressStartGame");
+        Run(4);
     }
 
-    public static void Touch(int finger, TouchPhase phase, float x, float y)
+    // The bots never swing at anyone.
+    public static void NoFights()
     {
-        Input.SetTouch(finger, phase, new Vector2(x, y));
-        Engine.Frame();
+        foreach (GameObject bot in Engine.Objects.Where(g => g.tag == "Bot")) bot.GetComponent<BotsController>().FightProbability = 0;
     }
+
+    public static void StickAhead()
+    {
+        Touch(1, TouchPhase.Began, 200, 200);
+        Touch(1, TouchPhase.Moved, 200, 300);
+    }
+
+    public static LevelManager Manager { get { return Get<LevelManager>("LevelManager"); } }
 
     public static GameObject Find(string name) { return Engine.Objects.First(g => g.name == name); }
     public static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }

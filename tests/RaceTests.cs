@@ -6,7 +6,6 @@ using Xunit;
 
 public class RaceTests
 {
-    static LevelManager Manager { get { return Game.Get<LevelManager>("LevelManager"); } }
     static RigidSkaterControl Rider { get { return Game.Get<RigidSkaterControl>("Player"); } }
 
     static void Load(string level, string mission, params object[] prefs)
@@ -18,11 +17,9 @@ public class RaceTests
     static void Ride()
     {
         Load("Level1", "TimeTrial");
-        foreach (GameObject bot in Engine.Objects.Where(g => g.tag == "Bot")) bot.GetComponent<BotsController>().FightProbability = 0;
-        Game.Find("LevelManager").SendMessage("PressStartGame");
-        Game.Run(4);
-        Game.Touch(1, TouchPhase.Began, 200, 200);
-        Game.Touch(1, TouchPhase.Moved, 200, 300);
+        Game.NoFights();
+        Game.StartRace();
+        Game.StickAhead();
     }
 
     static void Cross(float z)
@@ -51,7 +48,7 @@ public class RaceTests
         Transform player = Game.Find("Player").transform;
         Rider.Fall(0);
         Assert.True(Game.Shown("respawnBtn"));
-        Assert.True(Manager.adMobBannerScript.bannerView.isShown);
+        Assert.True(Game.Manager.adMobBannerScript.bannerView.isShown);
         Assert.Equal("Fall", Rider.anim.playingClip);
         Game.Run(2);
         float z = player.position.z;
@@ -61,7 +58,7 @@ public class RaceTests
         Game.Find("Player").SendMessage("DontNeedsRestart");
         Assert.Equal(new Vector3(0, 1, 0), player.position);
         Assert.False(Game.Shown("respawnBtn"));
-        Assert.False(Manager.adMobBannerScript.bannerView.isShown);
+        Assert.False(Game.Manager.adMobBannerScript.bannerView.isShown);
 
         Game.Run(5);
         Assert.True(player.position.z > 40);
@@ -117,7 +114,7 @@ public class RaceTests
         for (int ahead = 0; ahead < places.Length; ahead++)
         {
             Load("Level1", "TimeTrial");
-            Manager.finishPlace = ahead;
+            Game.Manager.finishPlace = ahead;
             Finish();
             Assert.Equal("You finished " + places[ahead], Game.Text("finishText"));
         }
@@ -127,7 +124,7 @@ public class RaceTests
     public void TimeTrialBeatingTheGoalCompletesAndANewRecordIsReported()
     {
         Load("Level3", "TimeTrial", "CoastLevel3TimeTrialmissionGoal", 60, "CoastLevel3TimeTrial", 600, Completed("Level3", "Arcade"));
-        Manager.timeLeft = Manager.timeToCompleteLevel - 59;
+        Game.Manager.timeLeft = Game.Manager.timeToCompleteLevel - 59;
         Finish();
         Assert.Equal("Complete level in 00:59", Game.Text("finishTimeText"));
         Assert.Equal("completed", PlayerPrefs.GetString("CoastLevel3TimeTrialcomplete"));
@@ -137,7 +134,7 @@ public class RaceTests
         Assert.Equal("Level3", PlayerPrefs.GetString("ChoosenLevel"));
 
         Load("Level3", "TimeTrial", "CoastLevel3TimeTrialmissionGoal", 60, "CoastLevel3TimeTrial", 60);
-        Manager.timeLeft = Manager.timeToCompleteLevel - 60;
+        Game.Manager.timeLeft = Game.Manager.timeToCompleteLevel - 60;
         Finish();
         Assert.Equal("Complete level in 01:00", Game.Text("finishTimeText"));
         Assert.Equal("", PlayerPrefs.GetString("CoastLevel3TimeTrialcomplete"));

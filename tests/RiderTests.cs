@@ -8,16 +8,9 @@ public class RiderTests
     static RigidSkaterControl StartLevel(string mission = "TimeTrial", params object[] prefs)
     {
         Game.Level("Level1", mission, prefs);
-        for (int n = 1; n <= 4; n++) Game.Get<BotsController>("Bot" + n).FightProbability = 0;
-        Game.Find("LevelManager").SendMessage("PressStartGame");
-        Game.Run(4);
+        Game.NoFights();
+        Game.StartRace();
         return Game.Get<RigidSkaterControl>("Player");
-    }
-
-    static void StickAhead()
-    {
-        Game.Touch(1, TouchPhase.Began, 200, 200);
-        Game.Touch(1, TouchPhase.Moved, 200, 300);
     }
 
     static void Place(Transform rider, float x, float z, float yaw = 0)
@@ -55,7 +48,7 @@ public class RiderTests
         RigidSkaterControl rider = StartLevel("TimeTrial", prefs);
         Game.Touch(2, TouchPhase.Began, 1700, 200);
         Place(rider.transform, 0, ride ? 16 : 25);
-        if (ride) StickAhead();
+        if (ride) Game.StickAhead();
         for (int i = 0; i < 200 && Time.timeScale > 0; i++) Engine.Frame();
         return rider;
     }
@@ -70,7 +63,7 @@ public class RiderTests
     public void StickAcceleratesBrakesAndTurnsTheRider()
     {
         Transform rider = StartLevel().transform;
-        StickAhead();
+        Game.StickAhead();
         Game.Run(1);
         float firstSecond = rider.position.z;
         Game.Run(1);
@@ -93,7 +86,7 @@ public class RiderTests
         // The scene's wall stands behind the start, its face at z = -4.5.
         RigidSkaterControl rider = StartLevel();
         Place(rider.transform, 0, -3.3f, 180);
-        StickAhead();
+        Game.StickAhead();
         Game.Run(1);
         Assert.InRange(rider.transform.position.z, -3.5f, -3.35f);
         Assert.False(Game.Shown("respawnBtn"));
@@ -108,7 +101,7 @@ public class RiderTests
     {
         Transform rider = StartLevel().transform;
         Place(rider, -15, 0, -90);
-        StickAhead();
+        Game.StickAhead();
         Game.Run(3);
         Assert.InRange(rider.position.x, -18, -17);
     }
@@ -129,7 +122,7 @@ public class RiderTests
     {
         RigidSkaterControl rider = StartLevel();
         Transform player = rider.transform;
-        StickAhead();
+        Game.StickAhead();
         Game.Run(1);
         Game.Touch(1, TouchPhase.Ended, 200, 300);
         JumpPeak(rider, 1);
@@ -152,7 +145,7 @@ public class RiderTests
     public void RidingThroughThePickUpsCollectsPointsAndACrystal()
     {
         StartLevel();
-        StickAhead();
+        Game.StickAhead();
         Game.Run(2.6f);
         Assert.Equal("10", Game.Text("pointsText"));
         Assert.Equal("1", Game.Text("crystalText"));

@@ -6,18 +6,6 @@ using Xunit;
 
 public class ShopAndLevelTests
 {
-    private static LevelManager Manager()
-    {
-        return Game.Get<LevelManager>("LevelManager");
-    }
-
-    private static void StartRace()
-    {
-        Manager().PressStartGame();
-        Game.Run(3.8f);
-        Engine.Frame();
-    }
-
     private static Material Worn(int slot)
     {
         return Game.Get<Renderer>("Skater").materials[slot];
@@ -115,7 +103,7 @@ public class ShopAndLevelTests
     {
         Game.Level();
         var banner = Game.Get<ShowAdMobBanner>("LevelManager").bannerView;
-        Manager().NextLevel();
+        Game.Manager.NextLevel();
         Assert.True(banner.isDestroyed);
         Engine.Frame();
         Assert.Equal("LoadingScene", Engine.LoadedScene);
@@ -132,13 +120,13 @@ public class ShopAndLevelTests
         var source = music.GetComponent<AudioSource>();
         Assert.StartsWith("LevelTrack", source.clip.name);
         Assert.True(source.isPlaying);
-        Manager().ShowMenu();
+        Game.Manager.ShowMenu();
         Assert.False(source.isPlaying);
-        Manager().CloseMenu();
+        Game.Manager.CloseMenu();
         Assert.True(source.isPlaying);
-        Manager().ShowMenu();
+        Game.Manager.ShowMenu();
         var banner = Game.Get<ShowAdMobBanner>("LevelManager").bannerView;
-        Manager().RestartLevel();
+        Game.Manager.RestartLevel();
         Assert.True(banner.isDestroyed);
         Engine.Frame();
         Assert.Equal("Level", Engine.LoadedScene);
@@ -169,7 +157,7 @@ public class ShopAndLevelTests
         {
             Game.Level(limit[0], "TimeTrial", "Coast" + limit[0] + "TimeTrialmissionGoal", 150);
             Assert.Equal("Drive through all the checkpoints in 02:30 minutes", Game.Text("goalText"));
-            StartRace();
+            Game.StartRace();
             Assert.Equal(limit[1], Game.Text("timeCounterText"));
         }
         Game.Level("Level1", "Arcade", "CoastLevel1ArcademissionGoal", 500);
@@ -195,9 +183,8 @@ public class ShopAndLevelTests
     public void CountdownGoesThreeTwoOneGoThenReleasesTheRiderAndStartsTheClock()
     {
         Game.Level();
-        Game.Touch(1, TouchPhase.Began, 200, 200);
-        Game.Touch(1, TouchPhase.Moved, 200, 300);
-        Manager().PressStartGame();
+        Game.StickAhead();
+        Game.Manager.PressStartGame();
         Assert.False(Game.Shown("goalButton"));
         Assert.Equal("3", Game.Text("startTimer"));
         Game.Run(1.5f);
@@ -220,15 +207,15 @@ public class ShopAndLevelTests
     public void FirstLevelStartShowsTheTutorialAndClosingItUnderThePauseMenuKeepsTimeStopped()
     {
         Game.Level("Level1", "TimeTrial", "levelFirstTime", 0);
-        StartRace();
+        Game.StartRace();
         Assert.True(Game.Shown("tutorial"));
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(1, PlayerPrefs.GetInt("levelFirstTime"));
-        Manager().ShowMenu();
-        Manager().CloseTutorial();
+        Game.Manager.ShowMenu();
+        Game.Manager.CloseTutorial();
         Assert.False(Game.Shown("tutorial"));
         Assert.Equal(0, Time.timeScale);
-        Manager().CloseMenu();
+        Game.Manager.CloseMenu();
         Assert.Equal(1, Time.timeScale);
     }
 
@@ -236,8 +223,8 @@ public class ShopAndLevelTests
     public void ClockCountsDownToTimeOutWhichHidesResumeAndRequestsARewardedVideo()
     {
         Game.Level();
-        StartRace();
-        Manager().timeLeft = 2;
+        Game.StartRace();
+        Game.Manager.timeLeft = 2;
         int videos = Supersonic.Agent.rewardedVideoRequests;
         Game.Run(1);
         Assert.Equal("00:01", Game.Text("timeCounterText"));
@@ -263,13 +250,13 @@ public class ShopAndLevelTests
         Assert.False(Game.Shown("pauseButton"));
         Assert.Equal(0, Time.timeScale);
         Assert.True(banner.isShown);
-        Manager().CloseMenu();
+        Game.Manager.CloseMenu();
         Assert.False(Game.Shown("pauseMenu"));
         Assert.True(Game.Shown("pauseButton"));
         Assert.Equal(1, Time.timeScale);
         Assert.False(banner.isShown);
-        Manager().ShowMenu();
-        Manager().GoToMenu();
+        Game.Manager.ShowMenu();
+        Game.Manager.GoToMenu();
         Assert.True(banner.isDestroyed);
         Assert.Equal(1, Time.timeScale);
         Game.Run(0.04f);
@@ -280,8 +267,8 @@ public class ShopAndLevelTests
     public void PointsAndCrystalsAddUpOnTheHudAndInPlayerPrefs()
     {
         Game.Level("Level1", "TimeTrial", "PlayerPoints", 100, "PlayerCrystals", 2);
-        Manager().AddPoints(10);
-        Manager().AddCrystals(1);
+        Game.Manager.AddPoints(10);
+        Game.Manager.AddCrystals(1);
         Assert.Equal("110", Game.Text("pointsText"));
         Assert.Equal("3", Game.Text("crystalText"));
         Assert.Equal(110, PlayerPrefs.GetInt("PlayerPoints"));
@@ -292,7 +279,7 @@ public class ShopAndLevelTests
     public void TrickPopupsStackUpToThreeFadeAwayAndMinusPointsRewriteTheNewestInRed()
     {
         Game.Level();
-        LevelManager manager = Manager();
+        LevelManager manager = Game.Manager;
         manager.AddTrickScreen(false, 100, "Judo Air");
         manager.AddTrickScreen(false, 200, "Trick3");
         manager.AddTrickScreen(false, 300, "Kickflip");
