@@ -177,9 +177,7 @@ public struct Quaternion
             wa = MathF.Sin(wa * th) / sn;
             wb = MathF.Sin(t * th) / sn;
         }
-        var q = new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w);
-        float n = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-        return new(q.x / n, q.y / n, q.z / n, q.w / n);
+        return Normalize(new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w));
     }
 
     public static Quaternion Inverse(Quaternion q)
