@@ -1,3 +1,4 @@
+using System.Linq;
 using Soomla.Store.Example;
 using UnityEngine;
 using Xunit;
@@ -51,8 +52,8 @@ public class BotTests
     [Fact]
     public void BotsRideToTheirCheckpointsJumpRespawnAfterAFallAndFinish()
     {
-        // Level3's jump height of 2 lifts a bot past the 0.1 ground margin in one physics step.
-        LevelManager level = StartRace("Level3");
+        // Level5's jump height of 1.5 lifts a bot past the 0.1 ground margin in one physics step.
+        LevelManager level = StartRace("Level5");
         Game.NoFights();
         BotsController bot = Bot(1);
         Transform rider = bot.transform;
@@ -69,6 +70,7 @@ public class BotTests
         Assert.True(rider.position.z > 82);
         Engine.Frame();
         Assert.Equal(new Vector3(0, 1, 80), rider.position);
+        Assert.True(bot.gameObject.GetComponents<AudioSource>().Single(a => a.loop).isPlaying);
         RunUntil(() => level.finishPlace == 4);
         Assert.Equal(4, level.finishPlace);
         Assert.DoesNotContain(Engine.Objects, g => g.tag == "Bot");

@@ -55,8 +55,10 @@ public class RaceTests
         Game.Run(1);
         Assert.Equal(z, player.position.z);
 
+        Assert.False(Game.Find("Player").GetComponents<AudioSource>().Single(a => a.loop).isPlaying);
         Game.Find("Player").SendMessage("DontNeedsRestart");
         Assert.Equal(new Vector3(0, 1, 0), player.position);
+        Assert.True(Game.Find("Player").GetComponents<AudioSource>().Single(a => a.loop).isPlaying);
         Assert.False(Game.Shown("respawnBtn"));
         Assert.False(Game.Manager.adMobBannerScript.bannerView.isShown);
 
@@ -65,6 +67,7 @@ public class RaceTests
         Rider.Fall(1);
         Game.Find("Player").SendMessage("DontNeedsRestart");
         Assert.Equal(new Vector3(0, 1, 40), player.position);
+        Assert.Equal(1, Rider.checkPointsScript.nextTraceCheckPoint);
 
         player.position = new Vector3(47.5f, 1, 0);
         Engine.Frame();
@@ -203,9 +206,12 @@ public class RaceTests
     [Fact]
     public void CompletingLevel4ShowsJudoAirOwnedInTheShopAndLevel5StaysPut()
     {
-        Load("Level4", "TimeTrial", "CoastLevel4TimeTrialmissionGoal", 60, Completed("Level4", "Knockout", "Arcade"));
+        Load("Level4", "TimeTrial", "CoastLevel4TimeTrialmissionGoal", 60, "CoastLevel4TimeTrial", 600, Completed("Level4", "Knockout", "Arcade"));
+        Game.Manager.timeLeft = Game.Manager.timeToCompleteLevel - 59;
         Finish();
         Assert.Equal("Level5", PlayerPrefs.GetString("ChoosenLevel"));
+        Assert.Equal(59, PlayerPrefs.GetInt("CoastLevel4TimeTrial"));
+        Assert.Equal(59, Social.scores[GPGSIds.leaderboard_level_4_timetrial]);
         Assert.Equal("opened", PlayerPrefs.GetString("CoastLevel5"));
         Game.Load("Shop", "Judo Air", PlayerPrefs.GetInt("Judo Air"));
         Assert.False(Game.Shown("Trick2Buy"));

@@ -40,7 +40,7 @@ namespace Soomla.Store.Example
                     botsControlScript.FightProbability = 60.0f;
                     botsControlScript.coolDownFightTime = 4f;
                     botsControlScript.absoluteMaxSpeed = 750f;
-                    botsControlScript.jumpHeight = 2f;
+                    botsControlScript.jumpHeight = 1.2f;
                     break;
                 case "Level4":
                     botsControlScript.FightProbability = 65.0f;

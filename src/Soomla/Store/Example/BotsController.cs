@@ -181,6 +181,7 @@ namespace Soomla.Store.Example
                 transform.position = BotCheckPoints[nextCP].transform.position;
             }
             needsRestart = false;
+            loopAudio.Play();
         }
 
         private void Ollie()

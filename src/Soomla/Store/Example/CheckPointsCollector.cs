@@ -320,13 +320,13 @@ namespace Soomla.Store.Example
 
 
         /// <summary>
-        /// Acts only when all three missions of the level are complete. It moves choosenLevel on by
-        /// one, stores two trick unlock flags, marks the new level chosen and opened, and saves.
-        /// Level5 has no case, so it only rewrites its own keys.
+        /// Acts only when all three missions of the level are complete. It picks the level after
+        /// choosenLevel, stores two trick unlock flags, marks the new level chosen and opened, and saves.
+        /// choosenLevel stays the played level. Level5 has no case, so it only rewrites its own keys.
         /// </summary>
         void UnlockNextLevel()
         {
-        
+            string nextLevel = choosenLevel;
         
             if (PlayerPrefs.GetString(choosenMap + choosenLevel + "TimeTrialcomplete") == "completed"
             && PlayerPrefs.GetString(choosenMap + choosenLevel + "Knockoutcomplete") == "completed"
@@ -334,7 +334,7 @@ namespace Soomla.Store.Example
             {
                 if (choosenLevel == "Level1")
                 {
-                    choosenLevel = "Level2";
+                    nextLevel = "Level2";
                     PlayerPrefs.SetInt("Backside 360", 1);
                     PlayerPrefs.SetInt("Backside 5-0", 1);
                     
@@ -342,7 +342,7 @@ namespace Soomla.Store.Example
                     openedTricksText.text = "Congratulations! You have unlocked Backside 360 and Backside 5-0";
                 } else if (choosenLevel == "Level2")
                 {
-                    choosenLevel = "Level3";
+                    nextLevel = "Level3";
                     PlayerPrefs.SetInt("Backside 720", 1);
                     PlayerPrefs.SetInt("360 flip", 1);
                     
@@ -350,7 +350,7 @@ namespace Soomla.Store.Example
                     openedTricksText.text = "Congratulations! You have unlocked Backside 720 and 360 flip";
                 } else if (choosenLevel == "Level3")
                 {
-                    choosenLevel = "Level4";
+                    nextLevel = "Level4";
                     PlayerPrefs.SetInt("Backside 1080", 1);
                     PlayerPrefs.SetInt("Trick3", 1);
                     
@@ -359,7 +359,7 @@ namespace Soomla.Store.Example
                     openedTricksText.text = "Congratulations! You have unlocked Backside 1080 and Melon Grab";
                 } else if (choosenLevel == "Level4")
                 {
-                    choosenLevel = "Level5";
+                    nextLevel = "Level5";
                 
                     PlayerPrefs.SetInt("Spin KickTrick", 1);
                     PlayerPrefs.SetInt("Judo Air", 1);
@@ -369,8 +369,8 @@ namespace Soomla.Store.Example
                     openedTricksText.text = "Congratulations! You have unlocked Spin KickTrick and Air Walk";
 
                 }
-                PlayerPrefs.SetString("ChoosenLevel", choosenLevel);
-                PlayerPrefs.SetString(choosenMap + choosenLevel, "opened");
+                PlayerPrefs.SetString("ChoosenLevel", nextLevel);
+                PlayerPrefs.SetString(choosenMap + nextLevel, "opened");
                 PlayerPrefs.Save();
             }
         }
@@ -411,7 +411,7 @@ namespace Soomla.Store.Example
                     {
                         if (nextTraceCheckPointTransform.gameObject == tr)
                         {
-                            nextCheckpoint = traceCheckpoints.IndexOf(tr);
+                            nextTraceCheckPoint = traceCheckpoints.IndexOf(tr);
                         }
                     }
                 }

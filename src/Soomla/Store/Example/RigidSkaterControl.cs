@@ -177,8 +177,8 @@ namespace Soomla.Store.Example {
             anim["LeftHit"].speed = 2;
             anim["DoubleHit"].speed = 2;
                 
-            // The loop plays for the whole life of the rider. Update fades it by volume instead of
-            // starting and stopping it.
+            // The loop plays for the whole life of the rider, stopped only from a fall to the respawn.
+            // Update fades it by volume instead of starting and stopping it.
             loopAudio = gameObject.AddComponent ("AudioSource") as AudioSource;
             loopAudio.playOnAwake = false;
             loopAudio.clip = skatingLoopSound;
@@ -273,6 +273,7 @@ namespace Soomla.Store.Example {
             }
             levelManagerScript.HideRespawnScreen ();
             needsRestart = false;
+            loopAudio.Play ();
         
             Invoke ("FallAfterRestartFalse", 2f);
         }
