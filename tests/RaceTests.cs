@@ -55,10 +55,11 @@ public class RaceTests
         Game.Run(1);
         Assert.Equal(z, player.position.z);
 
-        Assert.False(Game.Find("Player").GetComponents<AudioSource>().Single(a => a.loop).isPlaying);
+        AudioSource loop = Game.Find("Player").GetComponents<AudioSource>().Single(a => a.loop);
+        Assert.False(loop.isPlaying);
         Game.Find("Player").SendMessage("DontNeedsRestart");
         Assert.Equal(new Vector3(0, 1, 0), player.position);
-        Assert.True(Game.Find("Player").GetComponents<AudioSource>().Single(a => a.loop).isPlaying);
+        Assert.True(loop.isPlaying);
         Assert.False(Game.Shown("respawnBtn"));
         Assert.False(Game.Manager.adMobBannerScript.bannerView.isShown);
 
