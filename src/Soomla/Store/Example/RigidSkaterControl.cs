@@ -179,14 +179,14 @@ namespace Soomla.Store.Example {
                 
             // The loop plays for the whole life of the rider, stopped only from a fall to the respawn.
             // Update fades it by volume instead of starting and stopping it.
-            loopAudio = gameObject.AddComponent ("AudioSource") as AudioSource;
+            loopAudio = gameObject.AddComponent <AudioSource> ();
             loopAudio.playOnAwake = false;
             loopAudio.clip = skatingLoopSound;
             loopAudio.volume = 0;
             loopAudio.loop = true;
             loopAudio.Play ();
 
-            trickAudio = gameObject.AddComponent ("AudioSource") as AudioSource;
+            trickAudio = gameObject.AddComponent <AudioSource> ();
             currentForwardVector = transform.forward;
         }
 
@@ -367,10 +367,6 @@ namespace Soomla.Store.Example {
                 // below.
                 bool newGrounded = false;
 
-                int whatTouch = 0;
-
-                int wichTap = 0;
-
                 // Trick menu gesture. Touching a trick button lights it, sliding lights whichever
                 // button is under the finger, and releasing over a button performs it. Button
                 // object names must match the strings here and in performTrick.
@@ -492,7 +488,7 @@ namespace Soomla.Store.Example {
             
                 RaycastHit hit;
                 // Down in the rider's own frame, so on a slope the probe follows the board.
-                Vector3 fwd = transform.TransformDirection (Vector3.down);
+                Vector3 downwardsDirection = transform.TransformDirection (Vector3.down);
 
                 if (IsGrounded()) {
                     if (!grounded) {
@@ -504,7 +500,7 @@ namespace Soomla.Store.Example {
                     // Tilts the up axis toward the surface normal while keeping the heading;
                     // Exclude projects forward onto the surface plane. At 60 fps the factor is
                     // about 0.33, so a third of the gap closes each frame.
-                    if (Physics.Raycast (transform.position, fwd, out hit, 3.0f)) {
+                    if (Physics.Raycast (transform.position, downwardsDirection, out hit, 3.0f)) {
                         Quaternion rotGoal = Quaternion.LookRotation (Vector3.Exclude (hit.normal, transform.forward), hit.normal);
                         transform.rotation = Quaternion.Slerp (transform.rotation, rotGoal, Time.deltaTime * 20.0f);
                     
@@ -520,15 +516,15 @@ namespace Soomla.Store.Example {
                 
                 // true means the path ahead is clear. It turns false only for a solid collider
                 // closer than 0.5 that is not tagged Player or Bot. No hit at all leaves it clear.
-                bool forwardRayHit = true;
+                bool pathClear = true;
                 RaycastHit forwardHit;
-                Vector3 forwardFwd = transform.TransformDirection (Vector3.forward);
-                if (Physics.Raycast (colliderRayCastStart.position, forwardFwd, out forwardHit)) {
+                Vector3 forwardDirection = transform.TransformDirection (Vector3.forward);
+                if (Physics.Raycast (colliderRayCastStart.position, forwardDirection, out forwardHit)) {
                     Debug.DrawLine (colliderRayCastStart.position, forwardHit.point, Color.yellow);
                     if (forwardHit.distance < 0.5f && forwardHit.collider.gameObject.tag != "Player" && forwardHit.collider.gameObject.tag != "Bot" && !forwardHit.collider.isTrigger) {
-                        forwardRayHit = false;
+                        pathClear = false;
                     }else{
-                        forwardRayHit = true;
+                        pathClear = true;
                     }
                     
                 }
@@ -556,7 +552,7 @@ namespace Soomla.Store.Example {
                 // Speed grows only on the ground, with a clear path and below maxSpeed. Braking
                 // moves curSpeed toward zero from either side and can pass zero by one step.
                 // Friction applies only to forward speed on the ground.
-                if (curForwardAxis > 0 && curSpeed < maxSpeed && grounded && forwardRayHit) {
+                if (curForwardAxis > 0 && curSpeed < maxSpeed && grounded && pathClear) {
                     curSpeed += accelerationHorizontal * Time.deltaTime;
                 } else if (curForwardAxis < 0 && curSpeed != 0) {
                     if (curSpeed > 0) {
@@ -580,8 +576,7 @@ namespace Soomla.Store.Example {
                         //forward
                     } else if (Mathf.Abs (newAngleDifference - 180) < 30) {
                         //backward
-                        Vector3 newRot = transform.eulerAngles + (180 * Vector3.up);
-                        transform.eulerAngles = newRot;
+                        transform.eulerAngles = transform.eulerAngles + (180 * Vector3.up);
                     } else {
                         print ("not 180 or 360- bad landing");
                         curSpeed = 0;
@@ -661,7 +656,7 @@ namespace Soomla.Store.Example {
             
                 // Blocked ahead: above speed 100 the rider falls, and at any speed forward motion
                 // stops.
-                if (!forwardRayHit && curSpeed > 0) {
+                if (!pathClear && curSpeed > 0) {
                     if (curSpeed > 100) {
                         print ("forward ray detected collider - fall");
                         Fall (0);
@@ -693,7 +688,7 @@ namespace Soomla.Store.Example {
                 } else if (onRampa) {
                     rigidbody.velocity = new Vector3 (0, fwdMove.y, 0);
                 } else {
-                    rigidbody.velocity = new Vector3 (fwdMove.x, fwdMove.y, fwdMove.z);
+                    rigidbody.velocity = fwdMove;
                 }
                 // JumpAction arms 3 steps. Each grounded step resets the vertical speed and keeps
                 // the horizontal velocity read at the start of the step. Once Update sees the
