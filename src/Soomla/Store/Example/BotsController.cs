@@ -162,9 +162,9 @@ namespace Soomla.Store.Example
         {
             // nextCheckpoint is the target, so the one before it is the last checkpoint reached.
             // Below zero means none was reached, so the bot returns to its start pose.
-            var nextCP = nextCheckpoint - 1;
+            var lastCheckpoint = nextCheckpoint - 1;
 
-            if (nextCP < 0)
+            if (lastCheckpoint < 0)
             {
                 //PRESPAWN INITIAL POSITION
                 transform.position = initialPosition;
@@ -173,12 +173,12 @@ namespace Soomla.Store.Example
             {
                 // Clamp so a counter past the end still respawns at the final checkpoint. The
                 // rotation is kept as it was.
-                if (nextCP > BotCheckPoints.Count - 1)
+                if (lastCheckpoint > BotCheckPoints.Count - 1)
                 {
-                    nextCP = BotCheckPoints.Count - 1;
+                    lastCheckpoint = BotCheckPoints.Count - 1;
                 }
                 //Respawn Bot
-                transform.position = BotCheckPoints[nextCP].transform.position;
+                transform.position = BotCheckPoints[lastCheckpoint].transform.position;
             }
             needsRestart = false;
             loopAudio.Play();
@@ -216,10 +216,10 @@ namespace Soomla.Store.Example
         /// finished, which pushes the player's place (finishPlace + 1) down by one, and then it is
         /// removed.
         /// </summary>
-        public void SwitchCheckpointNo(int ChekpointNo)
+        public void SwitchCheckpointNo(int checkpointNo)
         {
         
-            if (ChekpointNo == BotCheckPoints.Count)
+            if (checkpointNo == BotCheckPoints.Count)
             {
                 levelManager.finishPlace += 1;
 
@@ -227,14 +227,14 @@ namespace Soomla.Store.Example
             
                 return;
             }
-            else if (ChekpointNo > BotCheckPoints.Count)
+            else if (checkpointNo > BotCheckPoints.Count)
             {
                 // Indexes beyond Count are ignored and the current target stays unchanged.
                 print("Next checkpoint out of range...");
                 return;
             }
         
-            nextCheckPointTransform = BotCheckPoints[ChekpointNo].transform;
+            nextCheckPointTransform = BotCheckPoints[checkpointNo].transform;
         }
 
 
@@ -265,7 +265,7 @@ namespace Soomla.Store.Example
             {
 
                 // True only on the first grounded frame after being airborne.
-                var aligningRotation = false;
+                var newGrounded = false;
 
                 RaycastHit orientationRayHit;
                 var downwardsDirection = transform.TransformDirection(Vector3.down);
@@ -274,7 +274,7 @@ namespace Soomla.Store.Example
                 
                     if (!grounded)
                     {
-                        aligningRotation = true;
+                        newGrounded = true;
                     }
                 
                     grounded = true;
@@ -312,12 +312,12 @@ namespace Soomla.Store.Example
                     grounded = false;
                 }
 
-                var colliderRayHitForward = true;
-                var isMovingTowardsEnemy = false;
+                var pathClear = true;
+                var facingNextCheckpoint = false;
 
                 RaycastHit colliderRayHit;
-                var forwarDirection = transform.TransformDirection(Vector3.forward);
-                if (Physics.Raycast(colliderRayCastStart.position, forwarDirection, out colliderRayHit))
+                var forwardDirection = transform.TransformDirection(Vector3.forward);
+                if (Physics.Raycast(colliderRayCastStart.position, forwardDirection, out colliderRayHit))
                 {
                     Debug.DrawLine(colliderRayCastStart.position, colliderRayHit.point, Color.yellow);
                     rayDistance = colliderRayHit.distance;
@@ -326,15 +326,15 @@ namespace Soomla.Store.Example
                     // triggers never block.
                     if (colliderRayHit.distance < 0.5 && colliderRayHit.collider.gameObject.tag != "Player" && colliderRayHit.collider.gameObject.tag != "Bot" && colliderRayHit.collider.isTrigger == false)
                     {
-                        colliderRayHitForward = false;
+                        pathClear = false;
                     } else
                     {
-                        colliderRayHitForward = true;
+                        pathClear = true;
                         // A forward ray that hits the target checkpoint means the bot already
                         // faces it, so throttling and steering toward it are skipped.
                         if (colliderRayHit.collider.gameObject.transform == nextCheckPointTransform)
                         {
-                            isMovingTowardsEnemy = true;
+                            facingNextCheckpoint = true;
                         }
                     }
                 }
@@ -353,7 +353,7 @@ namespace Soomla.Store.Example
                     }
                 }
 
-                if (aligningRotation)
+                if (newGrounded)
                 {
                     var angle = Vector3.Angle(currentForwardVector, transform.forward);
                 
@@ -365,32 +365,28 @@ namespace Soomla.Store.Example
                     
                     } else if (Mathf.Abs(angle - 180) < 30) //just wrong direction
                     {
-                        var newRotation = transform.eulerAngles + 180 * Vector3.up;
-                        transform.eulerAngles = newRotation;
+                        transform.eulerAngles = transform.eulerAngles + 180 * Vector3.up;
                     
                     }
                 }
 
 
                 var distToNextCheckpoint = Vector3.Distance(transform.position, nextCheckPointTransform.position);
-                float hInput;
+                float throttle = 1;
 
-
-                hInput = 1;
-
-                if (!isMovingTowardsEnemy)
+                if (!facingNextCheckpoint)
                 {
 
                     // Throttle drops near the target: under 5 units it is 0.2, under 10 it is 0.5.
                     if (distToNextCheckpoint < 5)
                     {
-                        hInput = 0.2f;
+                        throttle = 0.2f;
                     } else if (distToNextCheckpoint < 10)
                     {
-                        hInput = 0.5f;
+                        throttle = 0.5f;
                     } else
                     {
-                        hInput = 1f;
+                        throttle = 1f;
                     }
                 }
             
@@ -406,10 +402,10 @@ namespace Soomla.Store.Example
 
 
                 // Accelerates only when grounded, below the cap and not blocked ahead.
-                if (hInput > 0 && curSpeed < maxSpeed && grounded && colliderRayHitForward) //is accelerating
+                if (throttle > 0 && curSpeed < maxSpeed && grounded && pathClear) //is accelerating
                 {
                     curSpeed += accelerationHorizontal * Time.deltaTime;
-                } else if (hInput < 0 && curSpeed != 0) //braking
+                } else if (throttle < 0 && curSpeed != 0) //braking
                 {
                     if (curSpeed > 0)
                         curSpeed -= brakePower * Time.deltaTime; else
@@ -425,7 +421,7 @@ namespace Soomla.Store.Example
 
                 float orientationInput;
                 var hRawInput = 0f;
-                if (!isMovingTowardsEnemy)
+                if (!facingNextCheckpoint)
                 {
                     // LookAt is used only to read the heading to the checkpoint, and the original
                     // rotation is restored right after.
@@ -485,7 +481,7 @@ namespace Soomla.Store.Example
                         } else
                         {
                             // Boost shows while accelerating more than 2 below the cap.
-                            if (hInput > 0 && curSpeed < maxSpeed - 2)
+                            if (throttle > 0 && curSpeed < maxSpeed - 2)
                             {
                                 anim.Play("Boost");
                                 anim.CrossFadeQueued("RunningStraight");
@@ -505,7 +501,7 @@ namespace Soomla.Store.Example
 
 
                 // A blocked bot always stops, and falls too if it was going faster than 4.
-                if (!colliderRayHitForward && curSpeed > 0)
+                if (!pathClear && curSpeed > 0)
                 {
                     if (curSpeed > 4)
                     {
@@ -527,23 +523,20 @@ namespace Soomla.Store.Example
 
             if (grounded && !needsRestart)
             {
-                if (!needsRestart)
-                {
-                    var velocity = GetComponent<Rigidbody>().velocity;
-                    // Velocity is replaced, not added. Inside FixedUpdate deltaTime is the fixed
-                    // step, so curSpeed 700 with a 0.02 step gives 14 units per second.
-                    var move = currentForwardVector * Time.deltaTime * curSpeed;
+                var velocity = GetComponent<Rigidbody>().velocity;
+                // Velocity is replaced, not added. Inside FixedUpdate deltaTime is the fixed
+                // step, so curSpeed 700 with a 0.02 step gives 14 units per second.
+                var move = currentForwardVector * Time.deltaTime * curSpeed;
 
-                    if (canJump && shouldJump)
-                    {
-                        shouldJump = false;
-                        // The jump keeps horizontal velocity and sets only the vertical part.
-                        GetComponent<Rigidbody>().velocity = new Vector3(velocity.x, CalculateJumpVerticalSpeed(), velocity.z);
-                        Ollie();
-                    } else
-                    {
-                        GetComponent<Rigidbody>().velocity = new Vector3(move.x, move.y, move.z);
-                    }
+                if (canJump && shouldJump)
+                {
+                    shouldJump = false;
+                    // The jump keeps horizontal velocity and sets only the vertical part.
+                    GetComponent<Rigidbody>().velocity = new Vector3(velocity.x, CalculateJumpVerticalSpeed(), velocity.z);
+                    Ollie();
+                } else
+                {
+                    GetComponent<Rigidbody>().velocity = move;
                 }
 
                 lastYPosition = transform.position.y;
