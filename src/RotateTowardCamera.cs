@@ -12,7 +12,7 @@ public class RotateTowardCamera : MonoBehaviour {
 	}
 	
 	void LookToCam(){
-		MyTransform.LookAt(Camera.main.transform.position,new Vector3(0,1,0));
+		MyTransform.LookAt(Camera.main.transform.position,Vector3.up);
 		// Keeps only the yaw toward the camera, tilted 90° on X.
 		MyTransform.rotation=Quaternion.Euler(90,MyTransform.rotation.eulerAngles.y,0);
 	}

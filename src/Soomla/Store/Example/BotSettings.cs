@@ -17,10 +17,10 @@ namespace Soomla.Store.Example
         void Start()
         {
         
-            string levelNumber = PlayerPrefs.GetString("ChoosenLevel");
+            string choosenLevel = PlayerPrefs.GetString("ChoosenLevel");
         
             // A level name that matches no case leaves the controller with its Inspector values.
-            switch (levelNumber)
+            switch (choosenLevel)
             {
                 case "Level1":
                     // FightProbability is a percentage checked against Random.value * 100 in

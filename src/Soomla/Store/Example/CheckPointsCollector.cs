@@ -80,7 +80,7 @@ namespace Soomla.Store.Example
         }
 
 
-        private void SwitchCheckpointNo(int ChekpointNo)
+        private void SwitchCheckpointNo(int checkpointNo)
         {
             // Hides every checkpoint so that only the current one can be entered.
             foreach (var cp in checkPoints)
@@ -90,7 +90,7 @@ namespace Soomla.Store.Example
 
         
             // An index equal to Count means the last checkpoint was passed.
-            if (ChekpointNo == checkPoints.Count)
+            if (checkpointNo == checkPoints.Count)
             {
                 menuUI.SetActive(true);
                 // Pauses the game behind the finish menu.
@@ -102,18 +102,18 @@ namespace Soomla.Store.Example
                     // 3rd.
                     int place = levelManager.finishPlace + 1;
                 
-                    string place1string = string.Empty;
+                    string placeText = string.Empty;
 
                 
                 
                     // Elapsed time truncated to whole seconds, e.g. 120 - 37.8 = 82.2 becomes 82.
                     var finishTimer = levelManager.timeToCompleteLevel - levelManager.timeLeft;
                 
-                    var finisTimeInt = (int)finishTimer;
+                    var finishTimeInt = (int)finishTimer;
                 
                     // Beating the time goal needs a strictly lower time. Keys join map, level,
                     // mission and a suffix.
-                    if (finisTimeInt < PlayerPrefs.GetInt(choosenMap+choosenLevel + choosenMission + "missionGoal"))
+                    if (finishTimeInt < PlayerPrefs.GetInt(choosenMap+choosenLevel + choosenMission + "missionGoal"))
                     {
                         PlayerPrefs.SetString(choosenMap+choosenLevel + choosenMission + "complete", "completed");
                     
@@ -127,14 +127,14 @@ namespace Soomla.Store.Example
                     // missions completed.
                     if (place == 1)
                     {
-                        place1string = "1st !!!";
+                        placeText = "1st !!!";
                         levelManager.AddTrickScreen(false, 500, "1st place");
 
                         UnlockNextLevel();
 
                     } else if (place == 2)
                     {
-                        place1string = "2nd !!!";
+                        placeText = "2nd !!!";
                         levelManager.AddTrickScreen(false, 200, "2nd place");
 
                         UnlockNextLevel();
@@ -142,25 +142,25 @@ namespace Soomla.Store.Example
 
                     } else if (place == 3)
                     {
-                        place1string = "3rd !!!";
+                        placeText = "3rd !!!";
                         levelManager.AddTrickScreen(false, 100, "3rd place");
                         UnlockNextLevel();
 
                     } else
                     {
-                        place1string = place + "th";
+                        placeText = place + "th";
                     }
-                    finishText.text = "You finished " + place1string;
+                    finishText.text = "You finished " + placeText;
 
                     finishTitle.SetActive(true);
 
 
                     var finishTimeBefore = PlayerPrefs.GetInt(choosenMap + choosenLevel + choosenMission);
                 
-                    if (finisTimeInt < finishTimeBefore)
+                    if (finishTimeInt < finishTimeBefore)
                     {
                         //new record!
-                        PlayerPrefs.SetInt(choosenMap + choosenLevel + choosenMission, finisTimeInt);
+                        PlayerPrefs.SetInt(choosenMap + choosenLevel + choosenMission, finishTimeInt);
 
                         int leaderBoardId = 0;
                     
@@ -183,19 +183,19 @@ namespace Soomla.Store.Example
                                 break;
                         }
                     
-                        MainMenuPlayServices.ReportScore(finisTimeInt, leaderBoardId);
+                        MainMenuPlayServices.ReportScore(finishTimeInt, leaderBoardId);
                     }
                 
                 
                     // 82 seconds displays as 01:22.
-                    int minutes = finisTimeInt / 60;
-                    int seconds = finisTimeInt % 60;
+                    int minutes = finishTimeInt / 60;
+                    int seconds = finishTimeInt % 60;
                 
                 
                     var finishTimeString = string.Format("{0:00}:{1:00}", minutes, seconds);
 
 
-                    finishTimeText.text = "Complete level in " + finishTimeString.ToString();
+                    finishTimeText.text = "Complete level in " + finishTimeString;
 
                     finishTimeObj.SetActive(true);
                     Supersonic.Agent.showRewardedVideo ();
@@ -315,7 +315,7 @@ namespace Soomla.Store.Example
             }
         
         
-            checkPoints[ChekpointNo].SetActive(true);
+            checkPoints[checkpointNo].SetActive(true);
         }
 
 

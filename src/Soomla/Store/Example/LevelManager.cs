@@ -149,9 +149,9 @@ namespace Soomla.Store.Example
 
                 int minutes = time / 60;
                 int seconds = time % 60;
-                string sendText = string.Format("{0:00}:{1:00}", minutes, seconds);
+                string goalTimeText = string.Format("{0:00}:{1:00}", minutes, seconds);
 
-                goalText.text = "Drive through all the checkpoints in " + sendText.ToString() + " minutes";
+                goalText.text = "Drive through all the checkpoints in " + goalTimeText + " minutes";
             }
             else if (choosenMission == "Knockout")
             {
@@ -379,8 +379,8 @@ namespace Soomla.Store.Example
             {
                 int indexToMinus = tricksUIList.Count - 1;
 
-                GameObject template = tricksUIList[indexToMinus];
-                UITrickAnimation anim = template.GetComponent<UITrickAnimation>();
+                GameObject newestTrick = tricksUIList[indexToMinus];
+                UITrickAnimation anim = newestTrick.GetComponent<UITrickAnimation>();
                 anim.pointsText.color = Color.red;
                 anim.pointsText.text = pointsForTrick.ToString();
                 anim.InvokeToStart();
@@ -408,16 +408,16 @@ namespace Soomla.Store.Example
                 {
                     yPos = 125f;
 
-                    GameObject tempObject = tricksUIList[0];
+                    GameObject oldestTrick = tricksUIList[0];
 
-                    UITrickAnimation tempAnim = tempObject.GetComponent<UITrickAnimation>();
-                    tempAnim.DestroyIt();
+                    UITrickAnimation oldestAnim = oldestTrick.GetComponent<UITrickAnimation>();
+                    oldestAnim.DestroyIt();
                 }
 
 
-                GameObject trickToaddToUI = Instantiate(trickUIPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-                trickToaddToUI.transform.parent = canvasObj.transform;
-                UITrickAnimation trickAnim = trickToaddToUI.GetComponent<UITrickAnimation>();
+                GameObject trickToAddToUI = Instantiate(trickUIPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                trickToAddToUI.transform.parent = canvasObj.transform;
+                UITrickAnimation trickAnim = trickToAddToUI.GetComponent<UITrickAnimation>();
                 // Records the list index the popup has at the moment it is added.
                 trickAnim.noInArray = tricksUIList.Count;
                 trickAnim.levelManager = this;
@@ -426,13 +426,13 @@ namespace Soomla.Store.Example
 
                 trickAnim.trickName.text = trickName;
 
-                tricksUIList.Add(trickToaddToUI);
+                tricksUIList.Add(trickToAddToUI);
 
 
 
 
                 // Set after parenting so the offset is relative to the canvas.
-                trickToaddToUI.transform.localPosition = new Vector3(0f, yPos, -102.7f);
+                trickToAddToUI.transform.localPosition = new Vector3(0f, yPos, -102.7f);
             }
 
 
@@ -586,7 +586,7 @@ namespace Soomla.Store.Example
 
             if (choosenMission == "TimeTrial")
             {
-                timeCounterText.text = secText.ToString();
+                timeCounterText.text = secText;
 
             }
         }
