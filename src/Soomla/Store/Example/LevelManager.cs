@@ -577,10 +577,10 @@ namespace Soomla.Store.Example
 
             // Still runs on the final tick, so the counter shows "00:00". For example, 125 s is
             // shown as "02:05".
-            var sec = (int)timeLeft;
-            var min = sec / 60;
-            var secs = sec % 60;
-            var secText = string.Format("{0:00}:{1:00}", min, secs);
+            var totalSeconds = (int)timeLeft;
+            var minutes = totalSeconds / 60;
+            var seconds = totalSeconds % 60;
+            var secText = string.Format("{0:00}:{1:00}", minutes, seconds);
 
             string choosenMission = PlayerPrefs.GetString("ChoosenMission");
 

@@ -258,14 +258,14 @@ namespace Soomla.Store.Example {
             // not judged as a landing.
             fallAfterRestart = true;
             if (PlayerPrefs.GetInt("Freeride") != 1) {
-                int i = checkPointsScript.nextCheckpoint - 1;
-                if (i < 0) {
+                int lastCheckpoint = checkPointsScript.nextCheckpoint - 1;
+                if (lastCheckpoint < 0) {
                     transform.position = startPosition.position;
                     transform.rotation = startPosition.rotation;
                 } else {
-                    Transform ch = checkPointsScript.checkPoints [i].transform;
-                    transform.position = ch.position;
-                    transform.rotation = ch.rotation;
+                    Transform checkpoint = checkPointsScript.checkPoints [lastCheckpoint].transform;
+                    transform.position = checkpoint.position;
+                    transform.rotation = checkpoint.rotation;
                 
                     checkPointsScript.FindNextTraceCheckpoint ();
                 
